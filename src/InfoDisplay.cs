@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 namespace ZentaVia.Games.BCB.Asteroids
 {
-    public enum InfoDisplays { PercentCargoHold, Location, SystemLoading}
     public class InfoDisplay : MonoBehaviour
     {
         public InfoDisplays Display;

@@ -17,8 +17,7 @@ namespace ZentaVia.Games.BCB.Asteroids
     public class SystemController : MonoBehaviour
     {
         /// <summary>
-        /// Not read anywhere here; Update uses its own 1120 width, so changing this alone does not
-        /// resize the bar.
+        /// Full width of the progress bar.
         /// </summary>
         public float MaxProgressBar = 1120;
 
@@ -75,7 +74,7 @@ namespace ZentaVia.Games.BCB.Asteroids
                 // near the end; e.g. progress 15000 gives 0.5 and a 560 wide bar. It can overshoot
                 // or stop short because steps are random.
                 float percentage = _Progress / 30000;
-                float distance = 1120f * percentage;
+                float distance = MaxProgressBar * percentage;
 
                 ProgressBar.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, distance);
             }
