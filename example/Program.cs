@@ -173,7 +173,7 @@ public static class Program
         var parts = Engine.Objects.Select(o => o.GetComponent<Asteroid>()).Where(a => a != null).ToList();
         lines.Add($"model: {game.Asteroids.Count} asteroids, {game.Asteroids.Sum(a => a.Parts.Count)} parts; scene: "
             + $"{Engine.Objects.Count(o => o.GetComponent<AsteroidGenerator>() != null)} asteroids, {parts.Count} parts, {parts.Count(p => p.gameObject.activeInHierarchy)} shown");
-        lines.Add($"cargo: {string.Join(", ", game.Cargo.OrderBy(c => c.Key).Select(c => $"{(CargoTypes)c.Key} {c.Value}"))} ({game.TotalCargo} of {game.MaxCargo})");
+        lines.Add($"cargo: {game.TotalCargo} of {game.MaxCargo}" + string.Concat(game.Cargo.OrderBy(c => c.Key).Select(c => $", {(CargoTypes)c.Key} {c.Value}")));
         var nearest = parts.OrderBy(p => Vector3.Distance(p.transform.position, camera.position)).FirstOrDefault();
         if (nearest != null)
         {

@@ -27,6 +27,7 @@ namespace ZentaVia.Games.BCB.Asteroids
         public void Explode(bool addCargo)
         {
             var particles = Instantiate(Particles, transform.position, Quaternion.identity);
+            particles.GetComponent<DestroyOverTime>().Initialize(1f);
             if (addCargo)
             {
                 GlobalLogic.Instance.Game.AddCargo(AsteroidType, 5);
