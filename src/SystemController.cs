@@ -71,7 +71,7 @@ namespace ZentaVia.Games.BCB.Asteroids
             if (_GeneratingSystem)
             {
                 // 30000 is the expected total of the random steps, so the bar reaches full width
-                // near the end; e.g. progress 15000 gives 0.5 and a 560 wide bar. It can overshoot
+                // near the end; e.g. progress 15000 gives 0.5 and a bar half as wide. It can overshoot
                 // or stop short because steps are random.
                 float percentage = _Progress / 30000;
                 float distance = MaxProgressBar * percentage;

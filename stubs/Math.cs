@@ -158,6 +158,6 @@ namespace UnityEngine
 
         public static int Range(int minInclusive, int maxExclusive) => _Source.Next(minInclusive, maxExclusive);
 
-        public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)_Source.NextDouble() * (maxInclusive - minInclusive);
+        public static float Range(float minInclusive, float maxInclusive) => minInclusive + _Source.Next(0x1000001) / (float)0x1000000 * (maxInclusive - minInclusive);
     }
 }
