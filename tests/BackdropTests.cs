@@ -36,11 +36,11 @@ public class BackdropTests : GameTest
     {
         Program.Start();
         var centre = Find<AsteroidBelt>().transform.position;
-        var from = Ship.position - centre;
+        var from = MainCamera.position - centre;
         Assert.Equal(200, from.magnitude, 1);
 
         Program.Play("50");
-        var to = Ship.position - centre;
+        var to = MainCamera.position - centre;
         Assert.Equal(199.5, to.magnitude, 1);
         var turned = System.MathF.Atan2(from.z, from.x) - System.MathF.Atan2(to.z, to.x);
         Assert.Equal(80, (turned * 180 / System.MathF.PI + 360) % 360, 1);
@@ -51,7 +51,7 @@ public class BackdropTests : GameTest
     {
         Program.Start();
         Program.Play("30");
-        var heading = (Find<AsteroidBelt>().transform.position - Ship.position).normalized;
-        Assert.True(Vector3.Distance(heading, Ship.forward) < 1e-3f);
+        var heading = (Find<AsteroidBelt>().transform.position - MainCamera.position).normalized;
+        Assert.True(Vector3.Distance(heading, MainCamera.forward) < 1e-3f);
     }
 }

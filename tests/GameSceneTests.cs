@@ -53,27 +53,27 @@ public class GameSceneTests : GameTest
         var saved = NewGame();
         saved.ShipLocation.Position = new Vector3(5, 0, 0);
         var game = OpenGame(saved);
-        Assert.Equal(new Vector3(5, 0, 0), Ship.position);
+        Assert.Equal(new Vector3(5, 0, 0), MainCamera.position);
         Program.Play("10");
 
         Program.Play("25 W");
-        var walked = Ship.position.z;
+        var walked = MainCamera.position.z;
         Assert.True(walked > 1);
         Program.Play("200");
-        var halted = Ship.position;
+        var halted = MainCamera.position;
         Program.Play("25 W LeftShift");
-        Assert.Equal(4 * walked, Ship.position.z - halted.z, 2);
+        Assert.Equal(4 * walked, MainCamera.position.z - halted.z, 2);
 
         Program.Play("200 MouseX=0.45");
-        Assert.True(Vector3.Distance(Vector3.right, Ship.forward) < 1e-3f);
-        Assert.Equal(Ship.position, game.ShipLocation.Position);
-        Assert.Equal(Ship.rotation.eulerAngles, game.ShipRotation.Position);
+        Assert.True(Vector3.Distance(Vector3.right, MainCamera.forward) < 1e-3f);
+        Assert.Equal(MainCamera.position, game.ShipLocation.Position);
+        Assert.Equal(MainCamera.rotation.eulerAngles, game.ShipRotation.Position);
 
         Program.Play("1 Escape");
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
-        var freed = Ship.position;
+        var freed = MainCamera.position;
         Program.Play("25 W");
-        Assert.Equal(freed, Ship.position);
+        Assert.Equal(freed, MainCamera.position);
         Program.Play("1 Mouse0");
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
     }
@@ -106,7 +106,7 @@ public class GameSceneTests : GameTest
         Program.Play("100");
         Program.Play("1 Mouse0");
         Program.Play("20");
-        Assert.True(Vector3.Distance(Ship.position, Find<MiningLaser>().transform.position) < 20);
+        Assert.True(Vector3.Distance(MainCamera.position, Find<MiningLaser>().transform.position) < 20);
         Program.Play("10");
         Assert.Empty(Objects<MiningLaser>());
     }
@@ -118,7 +118,7 @@ public class GameSceneTests : GameTest
         Program.Play("10");
         Program.Play("20 W");
         Program.Play("50");
-        Assert.True(Ship.position.z < 0);
+        Assert.True(MainCamera.position.z < 0);
         Assert.Equal(new Vector3(0, 0, 20), game.Asteroids.Single().Parts.Single().Location.Position);
         Assert.Empty(game.Cargo);
     }
@@ -157,13 +157,13 @@ public class GameSceneTests : GameTest
         Program.Play("200");
         Assert.Empty(GameModel.Load().Cargo);
         Program.Play("60");
-        var ship = Ship.position;
+        var ship = MainCamera.position;
 
         GlobalLogic.Instance = new GlobalLogic();
         Program.Start();
         Program.Play("1 click:ContinueButton");
         Program.Play("1");
-        Assert.Equal(ship, Ship.position);
+        Assert.Equal(ship, MainCamera.position);
         Assert.Equal(5, GlobalLogic.Instance.Game.Cargo[6]);
         Assert.Equal(2, Objects<Asteroid>().Count);
     }

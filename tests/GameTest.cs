@@ -23,7 +23,7 @@ public abstract class GameTest
 
     protected static T Find<T>() where T : Component => Objects<T>().Single();
 
-    protected static Transform Ship => Camera.main.transform;
+    protected static Transform MainCamera => Camera.main.transform;
 
     protected static AsteroidModel Rock(int type, params Vector3[] parts)
     {
