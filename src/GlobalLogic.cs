@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using System.Collections.Generic;
@@ -124,7 +125,7 @@ namespace ZentaVia.Games.BCB.Asteroids
             var curVer = model.GameVersion;
             try
             { 
-                BinaryFormatter formatter = new BinaryFormatter();
+                BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveDataBinder() };
                 var b64 = PlayerPrefs.GetString("gamedata");
                 if (!string.IsNullOrWhiteSpace(b64))
                 { 
@@ -173,6 +174,29 @@ namespace ZentaVia.Games.BCB.Asteroids
             }
 
             return noErrors;
+        }
+    }
+
+    /// <summary>
+    /// Lets the saved game's data make only the types that a GameModel is saved as.
+    /// </summary>
+    public class SaveDataBinder : SerializationBinder
+    {
+        static readonly Type[] _SavedTypes =
+        {
+            typeof(GameModel), typeof(GameStates), typeof(Dictionary<int, int>), typeof(KeyValuePair<int, int>),
+            EqualityComparer<int>.Default.GetType(), typeof(List<AsteroidModel>), typeof(AsteroidModel),
+            typeof(List<AsteroidPartModel>), typeof(AsteroidPartModel), typeof(LocationModel)
+        };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            var type = Type.GetType(typeName + ", " + assemblyName);
+            if (!_SavedTypes.Contains(type))
+            {
+                throw new SerializationException("Not a type of the saved game: " + typeName);
+            }
+            return type;
         }
     }
 
