@@ -57,7 +57,10 @@ namespace ZentaVia.Games.BCB.Asteroids
         {
             foreach (var part in _Parts)
             {
-                part.Remove();
+                if (part != null)
+                {
+                    part.Remove();
+                }
             }
             GlobalLogic.Instance.Game.RemoveAsteroid(Model);
             Destroy(gameObject);

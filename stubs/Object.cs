@@ -88,11 +88,25 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        public GameObject gameObject { get; internal set; }
+        GameObject _GameObject;
+
+        // As in Unity, a destroyed component no longer reaches its GameObject.
+        public GameObject gameObject
+        {
+            get => _Destroyed ? throw new MissingReferenceException("The " + GetType().Name + " has been destroyed.") : _GameObject;
+            internal set => _GameObject = value;
+        }
         public Transform transform => gameObject.transform;
         public string tag => gameObject.tag;
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
+    }
+
+    public class MissingReferenceException : System.Exception
+    {
+        public MissingReferenceException(string message) : base(message)
+        {
+        }
     }
 
     public class Behaviour : Component

@@ -27,12 +27,12 @@ public class GameSceneTests : GameTest
     [Fact]
     public void PartsShowWithin500AsteroidsTurnAndRemoveTakesOneOut()
     {
-        var near = Rock(0, new Vector3(0, 0, 499));
+        var near = Rock(0, new Vector3(0, 0, 499), new Vector3(0, 0, 498));
         near.Rotation.Position = new Vector3(0, 10, 0);
         var game = OpenGame(NewGame(near, Rock(1, new Vector3(0, 0, -501))));
         Program.Play("10");
         var parts = Objects<Asteroid>();
-        Assert.True(parts.Single(p => p.AsteroidType == 0).gameObject.activeInHierarchy);
+        Assert.All(parts.Where(p => p.AsteroidType == 0), p => Assert.True(p.gameObject.activeInHierarchy));
         Assert.False(parts.Single(p => p.AsteroidType == 1).gameObject.activeInHierarchy);
 
         var rock = Objects<AsteroidGenerator>().Single(a => a.Model.AsteroidType == 0);
@@ -40,6 +40,8 @@ public class GameSceneTests : GameTest
         Program.Play("50");
         Assert.Equal(turned + 10, rock.transform.rotation.eulerAngles.y, 1);
 
+        parts.First(p => p.AsteroidType == 0).Explode(false);
+        Program.Play("1");
         rock.Remove();
         Program.Play("1");
         Assert.Equal(1, game.Asteroids.Single().AsteroidType);
