@@ -63,7 +63,7 @@ namespace ZentaVia.Games.BCB.Asteroids
             }
         }
         public int MaxCargo = 20;
-        public int PercentCargoFull => (int)(((float)TotalCargo / (float)MaxCargo) * 100);
+        public int PercentCargoFull => (int)(((float)TotalCargo / MaxCargo) * 100);
         public Dictionary<int, int> Cargo;
         public int Credits;
         public LocationModel MiningLaserTarget;

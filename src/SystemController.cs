@@ -46,8 +46,7 @@ namespace ZentaVia.Games.BCB.Asteroids
 
             ProgressBar.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 0);
 
-            // The cast picks the UnityAction overload for the method group.
-            ContinueButton.onClick.AddListener((UnityEngine.Events.UnityAction)LaunchGame);
+            ContinueButton.onClick.AddListener(LaunchGame);
             NewGameButton.onClick.AddListener(GenerateSystem);
 
             NewGameText.enabled = false;
@@ -249,8 +248,8 @@ namespace ZentaVia.Games.BCB.Asteroids
                         // that cell, in the result or among this pass's additions, which prevents
                         // duplicates. The cell test truncates the coordinates to whole numbers.
                         if (ly + 1 < maxY &&
-                            !asteroidParts.Any(p => p.Location.Position == (Vector3)new Vector3Int((int)lx, (int)ly + 1, (int)lz)) &&
-                            !tempList.Any(p => p.Location.Position == (Vector3)new Vector3Int((int)lx, (int)ly + 1, (int)lz)) &&
+                            !asteroidParts.Any(p => p.Location.Position == new Vector3Int((int)lx, (int)ly + 1, (int)lz)) &&
+                            !tempList.Any(p => p.Location.Position == new Vector3Int((int)lx, (int)ly + 1, (int)lz)) &&
                             UnityEngine.Random.Range(0, 100) > chance)
                         {
                             tempList.Add(new AsteroidPartModel
@@ -264,8 +263,8 @@ namespace ZentaVia.Games.BCB.Asteroids
                         }
 
                         if (ly - 1 > minY &&
-                         !asteroidParts.Any(p => p.Location.Position == (Vector3)new Vector3Int((int)lx, (int)ly - 1, (int)lz)) &&
-                         !tempList.Any(p => p.Location.Position == (Vector3)new Vector3Int((int)lx, (int)ly - 1, (int)lz)) &&
+                         !asteroidParts.Any(p => p.Location.Position == new Vector3Int((int)lx, (int)ly - 1, (int)lz)) &&
+                         !tempList.Any(p => p.Location.Position == new Vector3Int((int)lx, (int)ly - 1, (int)lz)) &&
                          UnityEngine.Random.Range(0, 100) > chance)
                         {
                             tempList.Add(new AsteroidPartModel
@@ -279,8 +278,8 @@ namespace ZentaVia.Games.BCB.Asteroids
                         }
 
                         if (lx + 1 < maxX &&
-                         !asteroidParts.Any(p => p.Location.Position == (Vector3)new Vector3Int((int)lx + 1, (int)ly, (int)lz)) &&
-                         !tempList.Any(p => p.Location.Position == (Vector3)new Vector3Int((int)lx + 1, (int)ly, (int)lz)) &&
+                         !asteroidParts.Any(p => p.Location.Position == new Vector3Int((int)lx + 1, (int)ly, (int)lz)) &&
+                         !tempList.Any(p => p.Location.Position == new Vector3Int((int)lx + 1, (int)ly, (int)lz)) &&
                          UnityEngine.Random.Range(0, 100) > chance)
                         {
                             tempList.Add(new AsteroidPartModel
@@ -294,8 +293,8 @@ namespace ZentaVia.Games.BCB.Asteroids
                         }
 
                         if (lx - 1 > minX &&
-                         !asteroidParts.Any(p => p.Location.Position == (Vector3)new Vector3Int((int)lx - 1, (int)ly, (int)lz)) &&
-                         !tempList.Any(p => p.Location.Position == (Vector3)new Vector3Int((int)lx - 1, (int)ly, (int)lz)) &&
+                         !asteroidParts.Any(p => p.Location.Position == new Vector3Int((int)lx - 1, (int)ly, (int)lz)) &&
+                         !tempList.Any(p => p.Location.Position == new Vector3Int((int)lx - 1, (int)ly, (int)lz)) &&
                          UnityEngine.Random.Range(0, 100) > chance)
                         {
                             tempList.Add(new AsteroidPartModel
@@ -309,8 +308,8 @@ namespace ZentaVia.Games.BCB.Asteroids
                         }
 
                         if (lz + 1 < maxZ &&
-                         !asteroidParts.Any(p => p.Location.Position == (Vector3)new Vector3Int((int)lx, (int)ly, (int)lz + 1)) &&
-                         !tempList.Any(p => p.Location.Position == (Vector3)new Vector3Int((int)lx, (int)ly, (int)lz + 1)) &&
+                         !asteroidParts.Any(p => p.Location.Position == new Vector3Int((int)lx, (int)ly, (int)lz + 1)) &&
+                         !tempList.Any(p => p.Location.Position == new Vector3Int((int)lx, (int)ly, (int)lz + 1)) &&
                          UnityEngine.Random.Range(0, 100) > chance)
                         {
                             tempList.Add(new AsteroidPartModel
@@ -324,8 +323,8 @@ namespace ZentaVia.Games.BCB.Asteroids
                         }
 
                         if (lz - 1 > minZ &&
-                         !asteroidParts.Any(p => p.Location.Position == (Vector3)new Vector3Int((int)lx, (int)ly, (int)lz - 1)) &&
-                         !tempList.Any(p => p.Location.Position == (Vector3)new Vector3Int((int)lx, (int)ly, (int)lz - 1)) &&
+                         !asteroidParts.Any(p => p.Location.Position == new Vector3Int((int)lx, (int)ly, (int)lz - 1)) &&
+                         !tempList.Any(p => p.Location.Position == new Vector3Int((int)lx, (int)ly, (int)lz - 1)) &&
                          UnityEngine.Random.Range(0, 100) > chance)
                         {
                             tempList.Add(new AsteroidPartModel
