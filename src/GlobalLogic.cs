@@ -55,9 +55,9 @@ namespace ZentaVia.Games.BCB.Asteroids
             get
             {
                 var sum = 0;
-                foreach(var key in Cargo.Values)
+                foreach(var amount in Cargo.Values)
                 {
-                    sum += key;
+                    sum += amount;
                 }
                 return sum;
             }
@@ -161,10 +161,10 @@ namespace ZentaVia.Games.BCB.Asteroids
             try
             { 
                 BinaryFormatter formatter = new BinaryFormatter();
-                using (MemoryStream fs = new MemoryStream())
+                using (MemoryStream ms = new MemoryStream())
                 {
-                    formatter.Serialize(fs, this);
-                    PlayerPrefs.SetString("gamedata", System.Convert.ToBase64String(fs.ToArray()));
+                    formatter.Serialize(ms, this);
+                    PlayerPrefs.SetString("gamedata", System.Convert.ToBase64String(ms.ToArray()));
                 }
             }
             catch (Exception ex)
